@@ -198,12 +198,12 @@ namespace ElleVan{
 	
 	
 	
-	public class TiltEffectUtil{
+	public static class TiltEffectUtil{
 		
 		/// <summary>
 		/// Uses an X tilt of 5 and a Y tilt of 15 degrees.
 		/// </summary>
-		public static void applyTiltEffect(UIElement ui){
+		public static void applyTiltEffect(this UIElement ui){
 			TiltEffectUtil.applyTiltEffect(ui,5.0,15.0);		}
 		
 		
@@ -362,6 +362,7 @@ namespace ElleVan{
 
         public static void console(params object[] objList)
         {
+            System.Diagnostics.Debug.WriteLine(string.Concat(objList));
         }
 
         /// <summary>

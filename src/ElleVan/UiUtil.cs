@@ -14,14 +14,14 @@ using System.Windows.Media;
 
 namespace ElleVan
 {
-    public class UiUtil
+    public static class UiUtil
     {
         public static object getFocusedUi()
         {
             return FocusManager.GetFocusedElement();
         }
 
-        public static bool isUiFocused(UIElement ui)
+        public static bool isUiFocused(this UIElement ui)
         {
             // Compares references, so if nothing has focus the result is true only when ui is
             // null.
@@ -31,7 +31,7 @@ namespace ElleVan
         /**
          * Adds a view to a parent 
          */
-        public static void addChild(FrameworkElement parent, FrameworkElement child)
+        public static void addChild(this FrameworkElement parent, FrameworkElement child)
         {
             // For Border and ScrollViewer, the child replaces any existing content instead of
             // being appended.
@@ -60,7 +60,7 @@ namespace ElleVan
         /**
          * Adds a view to a parent at the set index
          */
-        public static void addChild(FrameworkElement parent, FrameworkElement child, int idx)
+        public static void addChild(this FrameworkElement parent, FrameworkElement child, int idx)
         {
             // Only list-like parents accept a position, so Border and ScrollViewer throw here. idx
             // follows the collection's Insert rules, so it may equal the current count to append.
@@ -81,7 +81,7 @@ namespace ElleVan
         /**
          * Removes a view from its parent
          */
-        public static void removeChild(FrameworkElement parent, FrameworkElement child)
+        public static void removeChild(this FrameworkElement parent, FrameworkElement child)
         {
             // Border and ScrollViewer are cleared without checking that child is their current
             // content.
@@ -107,14 +107,14 @@ namespace ElleVan
             }
         }
 
-        public static void removeParent(FrameworkElement child)
+        public static void removeParent(this FrameworkElement child)
         {
             // If child has no parent, or its parent is not a FrameworkElement, null reaches
             // removeChild, matches none of its type checks, and throws.
             UiUtil.removeChild(child.Parent as FrameworkElement, child);
         }
 
-        public static int indexOfChild(FrameworkElement parent, FrameworkElement child)
+        public static int indexOfChild(this FrameworkElement parent, FrameworkElement child)
         {
             if (parent is ListBox)
             {
@@ -148,7 +148,7 @@ namespace ElleVan
             }
         }
 
-        public static FrameworkElement getChild(FrameworkElement parent, int childIdx)
+        public static FrameworkElement getChild(this FrameworkElement parent, int childIdx)
         {
             if (parent is ListBox)
             {
@@ -181,7 +181,7 @@ namespace ElleVan
             }
         }
 
-        public static int numChildren(FrameworkElement parent)
+        public static int numChildren(this FrameworkElement parent)
         {
             if (parent is ListBox)
             {
@@ -214,7 +214,7 @@ namespace ElleVan
             }
         }
 
-        public static void setMargin(FrameworkElement ui, double? left, double? top, double? right, double? btm)
+        public static void setMargin(this FrameworkElement ui, double? left = null, double? top = null, double? right = null, double? btm = null)
         {
             // Thickness is a struct, so the margin is copied, edited and assigned back; a null
             // argument keeps that side. Example: setMargin(ui, null, 8, null, null) changes only
@@ -239,7 +239,7 @@ namespace ElleVan
             ui.Margin = margin;
         }
 
-        public static void setVisible(FrameworkElement ui, bool visible)
+        public static void setVisible(this FrameworkElement ui, bool visible)
         {
             if (visible)
             {
@@ -253,12 +253,12 @@ namespace ElleVan
             }
         }
 
-        public static bool isVisible(FrameworkElement ui)
+        public static bool isVisible(this FrameworkElement ui)
         {
             return (ui.Visibility == Visibility.Visible);
         }
 
-        public static void addScrollViewerScrollListener(ScrollViewer scrollViewer, Action<DependencyObject, DependencyPropertyChangedEventArgs> listener)
+        public static void addScrollViewerScrollListener(this ScrollViewer scrollViewer, Action<DependencyObject, DependencyPropertyChangedEventArgs> listener)
         {
             // The one-way binding copies VerticalOffset into a newly registered dependency
             // property, so that property's change callback, the listener, runs each time the
@@ -274,7 +274,7 @@ namespace ElleVan
             scrollViewer.SetBinding(offsetProperty, binding);
         }
 
-        public static T findChildOfType<T>(DependencyObject root) where T : class
+        public static T findChildOfType<T>(this DependencyObject root) where T : class
         {
             // Breadth-first search, so nearer descendants are found before deeper ones. The root
             // itself is never tested, children at each level are visited from last to first, and
@@ -298,7 +298,7 @@ namespace ElleVan
             return null;
         }
 
-        public static void setZIndex(FrameworkElement ui, int idx)
+        public static void setZIndex(this FrameworkElement ui, int idx)
         {
             Canvas.SetZIndex(ui, idx);
         }
