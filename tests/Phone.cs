@@ -3,6 +3,9 @@
 using System;
 using System.IO;
 using System.IO.IsolatedStorage;
+using System.Linq;
+using WinPhone8;
+using WinPhone8.AppTile;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -27,4 +30,18 @@ public static class Phone
         }
         return output.ToString();
     }
+
+    /// <summary>The lines that the phone printed for message boxes, launchers and navigation.</summary>
+    public static string[] Shown(string output)
+    {
+        return output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("[")).ToArray();
+    }
+
+    public static TilePanel Panel { get { return MainPage.self.tilePanel; } }
+
+    public static BaseAppTile Tile(int index) { return (BaseAppTile)Panel.tilePanel.Children[index]; }
+
+    public static BaseAppTile Tile(string appId) { return Panel.tilePanel.Children.Cast<BaseAppTile>().Single(t => t.getTileData().appData.id == appId); }
+
+    public static T Part<T>(BaseAppTile tile, string name) { return (T)tile.FindName(name); }
 }
