@@ -119,11 +119,11 @@ namespace ElleVan{
 		  }
 		}
 		 // Starting from Colors.Black leaves alpha at 255, so the result is always opaque;
-		 // Math.Min caps values above 1 before the byte cast.
+		 // Math.Min caps values above 1 before rounding to a byte.
 		 var rgb = Colors.Black;
-		  rgb.R = (byte)(Math.Min(r * 255.0, 255.0));
-		  rgb.G = (byte)(Math.Min(g * 255.0, 255.0));
-		  rgb.B = (byte)(Math.Min(b * 255.0, 255.0));
+		  rgb.R = (byte)Math.Round(Math.Min(r * 255.0, 255.0));
+		  rgb.G = (byte)Math.Round(Math.Min(g * 255.0, 255.0));
+		  rgb.B = (byte)Math.Round(Math.Min(b * 255.0, 255.0));
 		return rgb;
 		}
 		
@@ -362,7 +362,9 @@ namespace ElleVan{
 
         public static void console(params object[] objList)
         {
-            System.Diagnostics.Debug.WriteLine(string.Concat(objList));
+            // A string array binds here rather than to console(object); it is written the same way.
+            if (objList is string[]) console((object)objList);
+            else System.Diagnostics.Debug.WriteLine(string.Concat(objList));
         }
 
         /// <summary>

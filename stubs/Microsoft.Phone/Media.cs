@@ -238,7 +238,15 @@ namespace System.Windows.Media.Imaging
         private bool decoded;
 
         public BitmapImage() { }
-        public BitmapImage(Uri uriSource) { UriSource = uriSource; }
+        public BitmapImage(Uri uriSource)
+        {
+            UriSource = uriSource;
+            // A web address downloads in the background, as on the phone; a failed one stays empty.
+            if (!uriSource.IsAbsoluteUri || !uriSource.Scheme.StartsWith("http")) return;
+            var client = new System.Net.WebClient();
+            client.DownloadDataCompleted += (s, e) => { try { SetSource(new MemoryStream(e.Result)); } catch (Exception) { } };
+            client.DownloadDataAsync(uriSource);
+        }
 
         public BitmapCreateOptions CreateOptions { get; set; }
         public Uri UriSource { get; set; }
