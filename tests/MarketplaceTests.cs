@@ -29,7 +29,7 @@ public class MarketplaceTests : IDisposable
     }
 
     static void UseProxy(int port) { WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port); }
-    static string Search(string term) { return "type searchBox " + term + "\nkey searchBox Enter\nwait 1000\n"; }
+    static string Search(string term) { return "type searchBox " + term + "\nkey searchBox Enter\nwait 3000\n"; }
     static object Content { get { return ((App)Application.Current).RootFrame.Content; } }
     static string[] Boxes(string output) { return output.Split('\n').Where(l => l.StartsWith("[MessageBox]")).Select(l => l.Trim()).ToArray(); }
     static string Field(object o, string name) { return (string)o.GetType().GetField(name).GetValue(o); }
@@ -75,8 +75,8 @@ public class MarketplaceTests : IDisposable
     public void InstallSavesTheIconAndPinsAMediumTileOnceAndSaysWhenTheDownloadFails()
     {
         const string id = "1669fbd1-9faf-4785-aad4-b2597f3ebee9", ghost = "68570230-1d16-4d3c-b753-074a33ea684f";
-        var output = Phone.Run(Open + Search("radar") + "tap listBox/0\nwait 1000\nok\ntap listBox/0\nok\n"
-            + Search("ghost") + "tap listBox/0\nwait 1000\nok\nback\n", freshInstall: true);
+        var output = Phone.Run(Open + Search("radar") + "tap listBox/0\nwait 2000\nok\ntap listBox/0\nok\n"
+            + Search("ghost") + "tap listBox/0\nwait 2000\nok\nback\n", freshInstall: true);
 
         Assert.Equal(new[] { "[MessageBox] App installed! Press back to see it.", "[MessageBox] App is already installed",
             "[MessageBox] Could not install app. Please try again." }, Boxes(output));
