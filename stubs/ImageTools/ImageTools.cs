@@ -15,16 +15,7 @@ namespace ImageTools
     {
         public static ExtendedImage ToImage(this WriteableBitmap bitmap)
         {
-            var pixels = bitmap.Pixels;
-            var image = new ExtendedImage { width = bitmap.PixelWidth, height = bitmap.PixelHeight, rgba = new byte[pixels.Length * 4] };
-            for (int i = 0; i < pixels.Length; i++)
-            {
-                image.rgba[i * 4] = (byte)(pixels[i] >> 16);
-                image.rgba[i * 4 + 1] = (byte)(pixels[i] >> 8);
-                image.rgba[i * 4 + 2] = (byte)pixels[i];
-                image.rgba[i * 4 + 3] = (byte)(pixels[i] >> 24);
-            }
-            return image;
+            return new ExtendedImage { width = bitmap.PixelWidth, height = bitmap.PixelHeight, rgba = bitmap.ToRgba() };
         }
     }
 }

@@ -9,6 +9,8 @@ using System.IO;
 using System.Linq;
 using System.Windows.Threading;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("ImageTools")]
+
 namespace System.Windows.Media
 {
     public struct Color
@@ -213,6 +215,21 @@ namespace System.Windows.Media.Imaging
 
         internal virtual void Decode() { }
 
+        /// <summary>The pixels as RGBA bytes, for the image writers.</summary>
+        internal byte[] ToRgba()
+        {
+            var argb = Pixels;
+            var rgba = new byte[argb.Length * 4];
+            for (int i = 0; i < argb.Length; i++)
+            {
+                rgba[i * 4] = (byte)(argb[i] >> 16);
+                rgba[i * 4 + 1] = (byte)(argb[i] >> 8);
+                rgba[i * 4 + 2] = (byte)argb[i];
+                rgba[i * 4 + 3] = (byte)(argb[i] >> 24);
+            }
+            return rgba;
+        }
+
         internal void SetPixels(int w, int h, int[] argb)
         {
             width = w;
@@ -277,16 +294,7 @@ namespace System.Windows.Media.Imaging
         /// <summary>Encodes the bitmap as a JPEG of the given quality into the stream.</summary>
         public static void SaveJpeg(this WriteableBitmap bitmap, Stream targetStream, int targetWidth, int targetHeight, int orientation, int quality)
         {
-            var pixels = bitmap.Pixels;
-            var rgba = new byte[pixels.Length * 4];
-            for (int i = 0; i < pixels.Length; i++)
-            {
-                rgba[i * 4] = (byte)(pixels[i] >> 16);
-                rgba[i * 4 + 1] = (byte)(pixels[i] >> 8);
-                rgba[i * 4 + 2] = (byte)pixels[i];
-                rgba[i * 4 + 3] = (byte)(pixels[i] >> 24);
-            }
-            new StbImageWriteSharp.ImageWriter().WriteJpg(rgba, bitmap.PixelWidth, bitmap.PixelHeight,
+            new StbImageWriteSharp.ImageWriter().WriteJpg(bitmap.ToRgba(), bitmap.PixelWidth, bitmap.PixelHeight,
                 StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, targetStream, quality);
         }
     }
