@@ -36,7 +36,6 @@ namespace System.Windows.Media
         public static Color Black { get { return Color.FromArgb(0xFF, 0, 0, 0); } }
         public static Color White { get { return Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF); } }
         public static Color LightGray { get { return Color.FromArgb(0xFF, 0xD3, 0xD3, 0xD3); } }
-        public static Color Transparent { get { return Color.FromArgb(0, 0xFF, 0xFF, 0xFF); } }
     }
 
     [TypeConverter(typeof(BrushConverter))]

@@ -68,7 +68,6 @@ namespace System.Windows.Navigation
         internal NavigationService(Microsoft.Phone.Controls.PhoneApplicationFrame frame) { this.frame = frame; }
         public bool Navigate(Uri source) { return frame.Navigate(source); }
         public void GoBack() { frame.GoBack(); }
-        public bool CanGoBack { get { return frame.CanGoBack; } }
     }
 }
 
@@ -81,7 +80,6 @@ namespace Microsoft.Phone.Controls
         public NavigationService NavigationService { get; internal set; }
 
         protected internal virtual void OnNavigatedTo(NavigationEventArgs e) { }
-        protected internal virtual void OnNavigatedFrom(NavigationEventArgs e) { }
     }
 
     /// <summary>
@@ -127,7 +125,7 @@ namespace Microsoft.Phone.Controls
                 page.uri = source;
                 var previous = Content as PhoneApplicationPage;
                 if (previous != null) backStack.Push(previous);
-                Show(page, source, previous);
+                Show(page);
                 return true;
             }
             catch (Exception ex)
@@ -141,16 +139,14 @@ namespace Microsoft.Phone.Controls
 
         public void GoBack()
         {
-            var previous = (PhoneApplicationPage)Content;
             var page = backStack.Pop();
-            Show(page, page.uri, previous);
+            Show(page);
         }
 
-        private void Show(PhoneApplicationPage page, Uri uri, PhoneApplicationPage previous)
+        private void Show(PhoneApplicationPage page)
         {
-            Console.WriteLine("[Navigated] " + uri.OriginalString);
-            var args = new NavigationEventArgs(page, uri);
-            if (previous != null) previous.OnNavigatedFrom(args);
+            Console.WriteLine("[Navigated] " + page.uri.OriginalString);
+            var args = new NavigationEventArgs(page, page.uri);
             Content = page;
             page.OnNavigatedTo(args);
             if (Navigated != null) Navigated(this, args);

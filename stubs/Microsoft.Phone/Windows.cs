@@ -173,7 +173,6 @@ namespace System.Windows
 
     public class RoutedEventArgs : EventArgs
     {
-        public object OriginalSource { get; internal set; }
         public bool Handled { get; set; }
     }
 
@@ -268,7 +267,7 @@ namespace System.Windows
 
         internal void RaiseLoaded()
         {
-            if (Loaded != null) Loaded(this, new RoutedEventArgs { OriginalSource = this });
+            if (Loaded != null) Loaded(this, new RoutedEventArgs());
         }
     }
 
