@@ -57,6 +57,10 @@ public class TileTests
         var messaging = Phone.Tile(AppData.MSG_APP_ID);
         Assert.Equal(new[] { 1, 1 }, Pos(messaging));
         Assert.Equal(new[] { 112.0, 112.0 }, new[] { messaging.getTranslateX(), messaging.getTranslateY() });
+
+        // Dragged past the right edge, a small tile stops half over it and drops into the last column.
+        Phone.Run("hold tilePanel/tilePanel/1/background\nwait 800\ndrag tilePanel/tilePanel/1/background 400 0\nwait 200\n", freshInstall: true);
+        Assert.Equal(new[] { 0, 3 }, Pos(Phone.Tile(AppData.MSG_APP_ID)));
     }
 
     [Fact]

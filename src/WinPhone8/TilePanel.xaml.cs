@@ -629,7 +629,7 @@ namespace WinPhone8
         {
 
             int minX = (int)-(currReorderTile.Width*0.5);
-            int maxX = (int)(tilePanel.Width - minX);
+            int maxX = (int)(tilePanel.Width + minX);
             int currX = (int)(currReorderTile.getTranslateX());
             int newX = (int)MathUtil.range(currX + xDelta, minX, maxX);
             currReorderTile.setTranslateX(newX);
