@@ -30,6 +30,14 @@ public class SettingsTests
         Phone.Run("cancel\n");
         Assert.Equal(new[] { "#FF339933" }, Colours());
         Assert.Equal("#FF339933", Common.CONFIG_DATA.accentColour);
+
+        // A saved config without an accent of its own shows the default accent, opaque.
+        var config = Config();
+        using (var store = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication())
+        using (var writer = new System.IO.StreamWriter(store.OpenFile("/config.xml", System.IO.FileMode.Create)))
+            writer.Write(System.Text.RegularExpressions.Regex.Replace(config, "<accentColour>.*</accentColour>", ""));
+        Phone.Run("cancel\n");
+        Assert.Equal(new[] { "#FF1BA1E2" }, Colours());
     }
 
     private static string Config()

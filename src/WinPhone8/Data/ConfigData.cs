@@ -34,7 +34,7 @@ namespace WinPhone8.Data{
 			tileList = new List<TileData>();
 			
 			// Default accent in the #AARRGGBB form that ColourUtil.hexStringToColor reads.
-			accentColour = "#001BA1E2";
+			accentColour = "#FF1BA1E2";
 		}
 	}
 }
