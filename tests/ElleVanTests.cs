@@ -332,6 +332,9 @@ public class ElleVanTests
 
         Assert.Equal(new[] { 5.0, 0, 10, 10 }, new[] { MathUtil.range(5, 0, 10), MathUtil.range(-1, 0, 10), MathUtil.range(11, 0, 10), MathUtil.range(5, 10, 0) });
 
+        // Clearing before any font was asked for finds no table yet.
+        typeof(FontUtil).GetField("fontTable", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        FontUtil.clearFonts();
         Assert.Same(FontUtil.getFont("Segoe WP"), FontUtil.getFont("Segoe WP"));
         Assert.Equal("Segoe WP Light", FontUtil.getFont("Segoe WP Light").Source);
         Assert.NotSame(FontUtil.getFont("Segoe WP"), FontUtil.getFont("Segoe WP Light"));

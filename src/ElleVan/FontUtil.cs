@@ -15,7 +15,9 @@ public class FontUtil {
     }
 
     public static void clearFonts() {
-        fontTable.Clear();
+        if (fontTable != null) {
+            fontTable.Clear();
+        }
     }
 }
 }
