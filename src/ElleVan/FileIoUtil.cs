@@ -115,7 +115,7 @@ namespace ElleVan
         public static T loadXmlAsObj<T>(string filename, T obj) {
             try {
                 using (IsolatedStorageFile isolatedStorageFile = IsolatedStorageFile.GetUserStoreForApplication()) {
-                    using (IsolatedStorageFileStream isolatedStorageFileStream = isolatedStorageFile.OpenFile(filename, FileMode.OpenOrCreate)) {
+                    using (IsolatedStorageFileStream isolatedStorageFileStream = isolatedStorageFile.OpenFile(filename, FileMode.Open)) {
                         XmlSerializer xmlSerializer = new XmlSerializer(obj.GetType());
                         return (T)((object)xmlSerializer.Deserialize(isolatedStorageFileStream));
                     }

@@ -43,9 +43,10 @@ public class ImageIoUtil
                 store.DeleteFile(fileName);
             }
             WriteableBitmap wb = new WriteableBitmap(bitmap);
-            IsolatedStorageFileStream stream = store.CreateFile(fileName);
-            wb.SaveJpeg(stream, bitmap.PixelWidth, bitmap.PixelHeight, 0, quality);
-            stream.Close();
+            using (IsolatedStorageFileStream stream = store.CreateFile(fileName)) {
+                wb.SaveJpeg(stream, bitmap.PixelWidth, bitmap.PixelHeight, 0, quality);
+                stream.Close();
+            }
         }
     }
     public static void saveAsPng(BitmapImage bitmap, string fileName) {
