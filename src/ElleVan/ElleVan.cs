@@ -142,9 +142,6 @@ namespace ElleVan{
 			double r = rgb.R / 255.0;
 		  double g = rgb.G / 255.0;
 		  double b = rgb.B / 255.0;
-		  h = 0;
-		  s = 0;
-		  l = 0;
 
 		  double v;
 		  double m;

@@ -38,10 +38,8 @@ namespace ElleVan
                     if (isolatedStorageFile.DirectoryExists(directory)) {
                         List<string> list = new List<string>();
                         string[] fileNames = isolatedStorageFile.GetFileNames(directory + "*.*");
-                        string[] array = fileNames;
-                        for (int i = 0; i < array.Length; i++) {
-                            string path = array[i];
-                            list.Add(Path.Combine(directory, path));
+                        for (int i = 0; i < fileNames.Length; i++) {
+                            list.Add(Path.Combine(directory, fileNames[i]));
                         }
                         return list;
                     }
@@ -55,11 +53,10 @@ namespace ElleVan
         public static void deleteFiles(string[] filenameList) {
             try {
                 using (IsolatedStorageFile isolatedStorageFile = IsolatedStorageFile.GetUserStoreForApplication()) {
-                    string[] array = filenameList;
-                    for (int i = 0; i < array.Length; i++) {
-                        string text = array[i];
-                        if (isolatedStorageFile.FileExists(text)) {
-                            isolatedStorageFile.DeleteFile(text);
+                    for (int i = 0; i < filenameList.Length; i++) {
+                        string filename = filenameList[i];
+                        if (isolatedStorageFile.FileExists(filename)) {
+                            isolatedStorageFile.DeleteFile(filename);
                         }
                     }
                 }
@@ -88,7 +85,7 @@ namespace ElleVan
                     return isolatedStorageFile.FileExists(filename);
                 }
             } catch (System.Exception e) {
-                DebugUtil.console(new object[] { filename, " - File exist error: ", e.Message, e.StackTrace });
+                DebugUtil.console(filename, " - File exist error: ", e.Message, e.StackTrace);
                 return false;
             }
         }
@@ -117,7 +114,7 @@ namespace ElleVan
                 using (IsolatedStorageFile isolatedStorageFile = IsolatedStorageFile.GetUserStoreForApplication()) {
                     using (IsolatedStorageFileStream isolatedStorageFileStream = isolatedStorageFile.OpenFile(filename, FileMode.Open)) {
                         XmlSerializer xmlSerializer = new XmlSerializer(obj.GetType());
-                        return (T)((object)xmlSerializer.Deserialize(isolatedStorageFileStream));
+                        return (T)xmlSerializer.Deserialize(isolatedStorageFileStream);
                     }
                 }
             } catch (System.Exception e) {

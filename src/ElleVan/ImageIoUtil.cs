@@ -26,7 +26,6 @@ public class ImageIoUtil
         using(IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication()){
             if (store.FileExists(filename)) {
                 using (IsolatedStorageFileStream stream = store.OpenFile(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read)) {
-                    StreamReader reader = new StreamReader(stream);
                     bitmap.SetSource(stream);
                 }
             }
@@ -42,9 +41,8 @@ public class ImageIoUtil
             if (store.FileExists(fileName)) {
                 store.DeleteFile(fileName);
             }
-            WriteableBitmap wb = new WriteableBitmap(bitmap);
             using (IsolatedStorageFileStream stream = store.CreateFile(fileName)) {
-                wb.SaveJpeg(stream, bitmap.PixelWidth, bitmap.PixelHeight, 0, quality);
+                bitmap.SaveJpeg(stream, bitmap.PixelWidth, bitmap.PixelHeight, 0, quality);
                 stream.Close();
             }
         }

@@ -37,7 +37,7 @@ namespace ElleVan
             // being appended.
             if (parent is ListBox)
             {
-                (parent as ListBox).Items.Add((FrameworkElement)child);
+                (parent as ListBox).Items.Add(child);
             }
             else if (parent is Panel)
             {
