@@ -11,18 +11,18 @@ public class FileDownloadUtil {
             if (e.Error == null) {
                 int step = ushort.MaxValue;
                 byte[] buffer = new byte[step];
-                byte[] reader = new byte[step];
+                byte[] chunk = new byte[step];
                 var res = e.Result;
-                int csize = 0,rsize = 0;
-                while ((csize = res.Read(reader, 0, reader.Length)) > 0) {
-                    if (rsize + csize > buffer.Length) {
+                int chunkSize = 0,totalSize = 0;
+                while ((chunkSize = res.Read(chunk, 0, chunk.Length)) > 0) {
+                    if (totalSize + chunkSize > buffer.Length) {
                         Array.Resize(ref buffer, buffer.Length + step);
                     }
-                    Array.Copy(reader, 0, buffer, rsize, csize);
-                    rsize += csize;
+                    Array.Copy(chunk, 0, buffer, totalSize, chunkSize);
+                    totalSize += chunkSize;
                 }
                 res.Close();
-                Array.Resize(ref buffer, rsize);
+                Array.Resize(ref buffer, totalSize);
                 callback(buffer);
             } else {
                 DebugUtil.console("download error =", e.Error);

@@ -7,7 +7,7 @@ namespace ElleVan
 {
     public class TimerUtil
     {
-        static public void Perform(Action myMethod, int delayInMilliseconds)
+        static public void Perform(Action action, int delayInMilliseconds)
         {
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += (s, e) =>
@@ -17,7 +17,7 @@ namespace ElleVan
             worker.RunWorkerCompleted += (s, e) =>
             {
                 // This gets the call from the main thread, so it won't hang:
-                myMethod();
+                action();
             };
             worker.RunWorkerAsync();
         }
