@@ -169,9 +169,9 @@ namespace WinPhone8
             CONFIG_DATA.tileList = new List<TileData>();
 
             // copy over the tiles data to the config data
-            foreach (BaseAppTile[] colRow in tilesData)
+            foreach (BaseAppTile[] row in tilesData)
             {
-                foreach (BaseAppTile tile in colRow)
+                foreach (BaseAppTile tile in row)
                 {
                     // Empty slots in the layout are null and are skipped.
                     if (tile != null)
@@ -183,12 +183,12 @@ namespace WinPhone8
                         {
                             // because the drag and drop turns off zindex, we have to loop through all
                             // tiles to record the index to restore layout for the tiles
-                            int[] idx = MainPage.self.tilePanel.getTilePosition(tile);
+                            int[] pos = MainPage.self.tilePanel.getTilePosition(tile);
                             // The position comes from the panel rather than from the layout
                             // array's indexes, and it overwrites whatever row and col the TileData
                             // held.
-                            tileData.row = idx[0];
-                            tileData.col = idx[1];
+                            tileData.row = pos[0];
+                            tileData.col = pos[1];
                             CONFIG_DATA.tileList.Add(tileData);
                         }
                     }

@@ -150,15 +150,15 @@ public partial class MarketplaceApp : PhoneApplicationPage
         grid.addChild(title);
          title.setMargin(left:130.0,top:15.0);
 
-        TextBlock description = new TextBlock();
-        description.Text = result.publisher;
-        description.FontSize = 18.0;
-        description.FontFamily = FontUtil.getFont("Segoe WP");
-        description.Foreground = new SolidColorBrush(Colors.LightGray);
-        description.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
-        description.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-        grid.addChild(description);
-        description.setMargin(left:130.0,top:65.0);
+        TextBlock publisher = new TextBlock();
+        publisher.Text = result.publisher;
+        publisher.FontSize = 18.0;
+        publisher.FontFamily = FontUtil.getFont("Segoe WP");
+        publisher.Foreground = new SolidColorBrush(Colors.LightGray);
+        publisher.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
+        publisher.VerticalAlignment = System.Windows.VerticalAlignment.Top;
+        grid.addChild(publisher);
+        publisher.setMargin(left:130.0,top:65.0);
 
         return grid;
     }

@@ -250,39 +250,39 @@ namespace WinPhone8
                 addLastRow();
             }
 
-            int lastRowIdx = tileLayout.Count - 2;
-            int penultimateRowIdx = tileLayout.Count - 1;
+            int topRowIdx = tileLayout.Count - 2;
+            int bottomRowIdx = tileLayout.Count - 1;
 
-            int firstFreeRow1 = findFirstFreeColumnInRow(lastRowIdx, 0);
-            int firstFreeRow2 = findFirstFreeColumnInRow(penultimateRowIdx, 0);
+            int firstFreeCol1 = findFirstFreeColumnInRow(topRowIdx, 0);
+            int firstFreeCol2 = findFirstFreeColumnInRow(bottomRowIdx, 0);
 
-            int firstFreeRow;
-            if (firstFreeRow1 >= 0 && firstFreeRow2 >= 0)
+            int firstFreeCol;
+            if (firstFreeCol1 >= 0 && firstFreeCol2 >= 0)
             {
-                firstFreeRow = Math.Max(firstFreeRow1, firstFreeRow2);
+                firstFreeCol = Math.Max(firstFreeCol1, firstFreeCol2);
             } 
-            else firstFreeRow = -1;
+            else firstFreeCol = -1;
 
-            if (firstFreeRow == -1)
+            if (firstFreeCol == -1)
             {
                 //ok no more space, need to create new row
                 addLastRow();
                 addLastRow();
-                lastRowIdx = tileLayout.Count - 2;
-                penultimateRowIdx = tileLayout.Count - 1;
-                firstFreeRow = 0;
+                topRowIdx = tileLayout.Count - 2;
+                bottomRowIdx = tileLayout.Count - 1;
+                firstFreeCol = 0;
             }
-            else if (findEmptyColumnSize(lastRowIdx, firstFreeRow) < 2 || findEmptyColumnSize(penultimateRowIdx, firstFreeRow) < 2)
+            else if (findEmptyColumnSize(topRowIdx, firstFreeCol) < 2 || findEmptyColumnSize(bottomRowIdx, firstFreeCol) < 2)
             {
                 addLastRow();
                 addLastRow();
-                lastRowIdx = tileLayout.Count - 2;
-                penultimateRowIdx = tileLayout.Count - 1;
-                firstFreeRow = 0;
+                topRowIdx = tileLayout.Count - 2;
+                bottomRowIdx = tileLayout.Count - 1;
+                firstFreeCol = 0;
             }
 
             tilePanel.addChild(tile);
-            setTilePosition(tile, lastRowIdx, firstFreeRow, true);
+            setTilePosition(tile, topRowIdx, firstFreeCol, true);
         }
 
         private void pinSmallTile(BaseAppTile tile)
@@ -323,16 +323,16 @@ namespace WinPhone8
             {
                 if (tileLayout[row][col] != null)
                 {
-                    int[] tmp = getTilePosition(tileLayout[row][col]);
-                    if (tmp[0] == row)
+                    int[] otherPos = getTilePosition(tileLayout[row][col]);
+                    if (otherPos[0] == row)
                     {
                         addRowAt(row + 1);
                         for (int i = 0; i < 4; i++)
                         {
                             if (tileLayout[row][i] != null)
                             {
-                                tmp = getTilePosition(tileLayout[row][i]);
-                                if (tmp[0] == row)
+                                otherPos = getTilePosition(tileLayout[row][i]);
+                                if (otherPos[0] == row)
                                 {
                                     setTilePosition(tileLayout[row][i], row + 1, i, false);
                                 }
@@ -346,8 +346,8 @@ namespace WinPhone8
                         {
                             if (tileLayout[row][i] != null)
                             {
-                                tmp = getTilePosition(tileLayout[row][i]);
-                                if (tmp[0] == row)
+                                otherPos = getTilePosition(tileLayout[row][i]);
+                                if (otherPos[0] == row)
                                 {
                                     setTilePosition(tileLayout[row][i], row + 1, i, false);
 
@@ -373,8 +373,8 @@ namespace WinPhone8
                     {
                         if (tileLayout[row][i] != null)
                         {
-                            int[] tmp = getTilePosition(tileLayout[row][i]);
-                            if (tmp[0] == row)
+                            int[] otherPos = getTilePosition(tileLayout[row][i]);
+                            if (otherPos[0] == row)
                             {
                                 setTilePosition(tileLayout[row][i], row + 4, i, false);
                             }
@@ -403,8 +403,8 @@ namespace WinPhone8
                     {
                         if (tileLayout[row][i] != null)
                         {
-                            int[] tmp = getTilePosition(tileLayout[row][i]);
-                            if (tmp[0] == row)
+                            int[] otherPos = getTilePosition(tileLayout[row][i]);
+                            if (otherPos[0] == row)
                             {
                                 setTilePosition(tileLayout[row][i], row + 4, i, false);
                             }
@@ -450,15 +450,15 @@ namespace WinPhone8
             int x = 0;
             int y = 0;
 
-            int colSize = currReorderTile.getTileSize();
+            int tileSize = currReorderTile.getTileSize();
             int size = BaseAppTile.SMALL_TILE_SIZE[0] + TILE_GAP;
-            if (colSize == TileData.SMALL_TILE)
+            if (tileSize == TileData.SMALL_TILE)
             {
                 for (; cursorX > (x + 1) * size; x++) ;
                 for (; cursorY > (y + 1) * size; y++) ;
 
             }
-            else if (colSize == TileData.MEDIUM_TILE)
+            else if (tileSize == TileData.MEDIUM_TILE)
             {
                 int smallWidth = (int)(tilePanel.Width * 0.333);
                 if (cursorX < smallWidth) x = 0;
@@ -470,7 +470,7 @@ namespace WinPhone8
                     y++;
                 }
             }
-            else if (colSize == TileData.LARGE_TILE)
+            else if (tileSize == TileData.LARGE_TILE)
             {
                 x = 0;
                 for (; cursorY > (y + 1.5) * size; y++) ;
@@ -592,9 +592,9 @@ namespace WinPhone8
         {
             if (!isManualScrollingEnabled) return;
 
-            double scrambleFix = scrollViewer.ViewportHeight / (double)scrollViewer.RenderSize.Height;
+            double offsetPerPixel = scrollViewer.ViewportHeight / scrollViewer.RenderSize.Height;
 
-            double scrollDelta = autoScrollDelta * scrambleFix;
+            double scrollDelta = autoScrollDelta * offsetPerPixel;
             double newScrollOffset = scrollViewer.VerticalOffset + scrollDelta;
             scrollViewer.ScrollToVerticalOffset(newScrollOffset);
 
@@ -611,9 +611,9 @@ namespace WinPhone8
         {
             if (!isManualScrollingEnabled) return;
 
-            double scrambleFix = scrollViewer.ViewportHeight / (double)scrollViewer.RenderSize.Height;
+            double offsetPerPixel = scrollViewer.ViewportHeight / scrollViewer.RenderSize.Height;
 
-            double scrollDelta = autoScrollDelta * scrambleFix;
+            double scrollDelta = autoScrollDelta * offsetPerPixel;
             double newScrollOffset = scrollViewer.VerticalOffset - scrollDelta;
             scrollViewer.ScrollToVerticalOffset(newScrollOffset);
 
