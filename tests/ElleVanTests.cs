@@ -1,4 +1,4 @@
-// Job 11: each public ElleVan helper on the stand-in.
+// Each public ElleVan helper on the stand-in.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,4 +1,4 @@
-// Jobs 8 (search) and 9 (install) through the device, against the catalog stand-in (stubs/Catalog)
+// Marketplace search and install through the device, against the catalog stand-in (stubs/Catalog)
 // started here on a free loopback port; the app's catalog addresses reach it through the web proxy.
 using System;
 using System.IO;
